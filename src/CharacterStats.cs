@@ -243,7 +243,7 @@ public class CharacterStats : MonoBehaviour
 	{
 		if(currentPowerLevel > 9000 && !Over9000 && gameObject.tag == "Player") {
 			#if UNITY_ANDROID
-				GooglePlayServicesController.UnlockAchievement("YOUR_ACHIEVEMENT_ID");
+				GooglePlayServicesController.UnlockAchievement(PowerLevelWarrior2.GPGSIds.achievement_its_over_9000);
 			#endif	
 				Over9000 = true;
 		}

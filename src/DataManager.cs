@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ZKWCryptoPlayerPrefs;
 
 /// <summary>
 /// Static save layer: most keys go through CryptoPlayerPrefs, while the character name uses plain

@@ -63,10 +63,10 @@ public class EnemyGroupPowerLevelDevide : MonoBehaviour
         if (immortalityLevel > 0)
         {
             float alpha = immortalityParticle.startColor.a;
-            // Integer division: any level under 10 gives 0, so alpha is zeroed; newAlpha is never
-            // applied.
-            alpha *= immortalityLevel / 10;
-            Color32 newAlpha = new Color32((byte)immortalityParticle.startColor.r, (byte)immortalityParticle.startColor.g, (byte)immortalityParticle.startColor.b, (byte)alpha);
+            // The shield fades by a tenth per remaining layer: with 2 layers left, alpha 1 becomes 0.2.
+            alpha *= immortalityLevel / 10f;
+            Color newAlpha = new Color(immortalityParticle.startColor.r, immortalityParticle.startColor.g, immortalityParticle.startColor.b, alpha);
+            immortalityParticle.startColor = newAlpha;
             StageController.triggerEvent = true;
             BattleText.TriggerExpText("Shield Weakened!", enemyGroup[0].transform.position + (Vector3.up * enemyGroup[0].localScale.y * 0.75f));
             CameraController.eventTarget = enemyGroup[0].transform;

@@ -4,14 +4,12 @@ using UnityEngine.UI;
 
 using GooglePlayGames;
 
-using GooglePlayGames.BasicApi;
-
 public class GooglePlayServicesController : MonoBehaviour 
 {
 	public GameObject buttonLogin;
 	public Text loginStatus;
 
-	public static string leaderboardsID = "YOUR_LEADERBOARD_ID";
+	public static string leaderboardsID = PowerLevelWarrior2.GPGSIds.leaderboard_highest_power_level;
 	
 	/// <summary>
 	/// Hides the login button when the player is already signed in.

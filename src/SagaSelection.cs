@@ -41,9 +41,7 @@ public class SagaSelection : MonoBehaviour {
                 // Lower progress counts as not yet done: at or below the requirement shows the
                 // unlocked icon, above it the completed icon.
                 if ( DataManager.GetChallengeProgress () <= requiredChallengeToComplete ) {
-                    // Every branch sets isCompleted true, so any child saga is always shown as
-                    // unlocked.
-                    isCompleted = true;
+                    isCompleted = false;
                     // icons needs three entries: 0 locked, 1 unlocked, 2 completed.
                     icon.sprite = icons[1];
                     icon.color = colorIsUnlocked;
@@ -56,7 +54,7 @@ public class SagaSelection : MonoBehaviour {
                 image.color = Color.white;
                 textSagaName.text = sagaNameLine1 + "\n" + sagaNameLine2;
             } else {
-                isCompleted = true;
+                isCompleted = false;
                 icon.sprite = icons[0];
                 icon.color = colorIsLocked;
                 image.color = Color.black;
@@ -67,7 +65,7 @@ public class SagaSelection : MonoBehaviour {
             // first saga is always unlocked
             isUnlocked = true;
             if ( DataManager.GetChallengeProgress () <= requiredChallengeToComplete ) {
-                isCompleted = true;
+                isCompleted = false;
                 icon.sprite = icons[1];
                 icon.color = colorIsUnlocked;
             } else {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using ZKWCryptoPlayerPrefs;
 
 public class UIController : MonoBehaviour {
 
@@ -175,6 +176,7 @@ public class UIController : MonoBehaviour {
 
     public void GooglePlayServicesLogin()
     {
+        GooglePlayServicesController.GlobalGPGLogin();
     }
 
     public void DeletePlayerPrefs()

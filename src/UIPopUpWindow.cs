@@ -54,17 +54,16 @@ public class UIPopUpWindow : MonoBehaviour {
                 textContent.text += "- Dropped by " + bossName + " in challenge " + requiredChallenge + "\n";
             }
 
-            // Custom lines are shown only when at least one other condition is set; otherwise they
-            // never appear.
+            // Custom lines always show, after an "or" when another condition is set.
             if (content.Length > 0)
             {
                 if (requiredLevelToUnlock == true || completeChallengeToUnlock == true || isBossDrop == true)
                 {
                     textContent.text += "  or" + "\n";
-                    foreach (string line in content)
-                    {
-                        textContent.text += line + "\n";
-                    }
+                }
+                foreach (string line in content)
+                {
+                    textContent.text += line + "\n";
                 }
             }
         }
