@@ -138,8 +138,8 @@ public abstract class GameTest
 
     protected static PhysicalAttack Attack(string path, float range = 1.5f)
     {
-        var attack = Make<PhysicalAttack>(path);
-        attack.attackName = path.Split('/').Last();
+        var attack = Make<PhysicalAttack>(path.Split('/').Last());
+        attack.attackName = attack.name;
         attack.attackRange = range;
         attack.startAttackDistance = 1f;
         Prefab(path, attack.gameObject);
@@ -148,8 +148,8 @@ public abstract class GameTest
 
     protected static EnergyAttack Blast(string path)
     {
-        var blast = Make<EnergyAttack>(path, null, "Blast");
-        blast.blastName = path.Split('/').Last();
+        var blast = Make<EnergyAttack>(path.Split('/').Last(), null, "Blast");
+        blast.blastName = blast.name;
         blast.gameObject.AddComponent<Collider>();
         blast.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
         blast.speed = 10; blast.dieTimer = 3; blast.powerMultiplier = 100; blast.blastCost = 20; blast.fallTimer = 0.3f;
