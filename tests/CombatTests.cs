@@ -97,8 +97,10 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void MovingStaysInsideTheStageAndPowerDashSpendsEnergy()
+    public void MovingStaysInsideTheStageDashesAndChargesTheBigBlast()
     {
+        Blast("EnergyAttacks/Player/Big Bang");
+        DataManager.Equip(DataManager.bigBlast, "Big Bang");
         Fight(-10f);
         CrossPlatformInput(1);
         Host.Run(0.5f);
@@ -113,6 +115,10 @@ public class CombatTests : GameTest
         Assert.True(stats.curEnergy < 45);
         Host.Run(10f);
         Assert.Equal(StageController.borderRight, player.transform.position.x, 0.01f);
+        stats.curEnergy = 100;
+        Press("Blast");
+        Host.Step();
+        Assert.Same(actions.attacks.bigBlast, actions.currentBlast);
     }
 
     static void CrossPlatformInput(float x) => UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetAxis("Horizontal", x);

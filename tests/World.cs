@@ -8,7 +8,10 @@ using Xunit;
 
 public abstract class GameTest
 {
-    protected GameTest()
+    protected GameTest() => Fresh();
+
+    /// <summary>A new device: an empty world and a first-run save.</summary>
+    protected static void Fresh()
     {
         Host.Reset();
         StageController.gameOver = StageController.triggerEvent = StageController.disableTriggerEvent = false;
