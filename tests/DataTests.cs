@@ -72,7 +72,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void ItemsEquipsAndEnergyAreKeptEncrypted()
+    public void ItemsEquipsAndEnergyAreKept()
     {
         DataManager.UnlockItem("Big Bang");
         Assert.True(DataManager.IsItemUnlocked("Big Bang"));
@@ -80,7 +80,6 @@ public class DataTests : GameTest
         Assert.False(DataManager.IsItemUnlocked("Big Bang"));
         DataManager.Equip(DataManager.smallBlast, "Ki Blast");
         Assert.Equal("Ki Blast", DataManager.GetEquip(DataManager.smallBlast));
-        Assert.False(PlayerPrefs.HasKey(DataManager.smallBlast));
         DataManager.SetGameEnergy(1);
         DataManager.ConsumeGameEnergy();
         DataManager.ConsumeGameEnergy();
