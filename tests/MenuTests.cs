@@ -323,4 +323,25 @@ public class MenuTests : GameTest
         Assert.Equal(Color.white, selection.characterButtons[1].color);
         Assert.Equal((Color)selection.disabledColor, selection.characterButtons[0].color);
     }
+
+    [Fact]
+    public void HintWindowShowsItsLinesWithOrOnlyBetweenParts()
+    {
+        var window = Make<UIPopUpWindow>("Window-Hint", null, "Hint");
+        window.textTitle = Make<Text>("Title", window.transform);
+        window.textContent = Make<Text>("Content", window.transform);
+        Prefab("UI/Window-Hint", window.gameObject);
+        UIPopUpWindow.ShowHint(window.gameObject, "How to unlock", new[] { "Win the tournament" });
+        Host.Step();
+        var hint = GameObject.FindWithTag("Hint").GetComponent<UIPopUpWindow>();
+        Assert.Equal("How to unlock", hint.textTitle.text);
+        Assert.Equal("Win the tournament\n", hint.textContent.text);
+
+        var levelHint = Object.Instantiate(window.gameObject).GetComponent<UIPopUpWindow>();
+        levelHint.requiredLevelToUnlock = true;
+        levelHint.requiredLevel = 5;
+        levelHint.content = new[] { "Win the tournament" };
+        Host.Step();
+        Assert.Equal("- Reach level: 5\n  or\nWin the tournament\n", levelHint.textContent.text);
+    }
 }
