@@ -6,8 +6,6 @@ using UnityEngine;
 /// this class moves the fighter, powers up and transforms, runs attacks, blasts and teleports, lets
 /// hits, stuns and falls run out, and marks the fighter dead at zero health.
 /// </summary>
-[RequireComponent(typeof(CharacterStats))]
-[RequireComponent(typeof(CharacterAttacks))]
 public class CharacterActions : MonoBehaviour {
 
 	#region References
@@ -296,11 +294,13 @@ public class CharacterActions : MonoBehaviour {
 	/// Hits and stuns wear off after recoverTime; a fall lasts its fallTimer, under gravity.
 	/// </summary>
 	void RecoverLogic () {
-		if (falling) {
-			attacking = false;
+		if (falling || stunned) {
+			// A knocked fighter drops what it was doing.
+			ComboCancel();
 			blasting = false;
 			poweringUp = false;
-			combo = 0;
+		}
+		if (falling) {
 			fallVelocity -= DataManager.characterGravity * Time.deltaTime;
 			transform.position += (Vector3.right * -Mathf.Sign(lastInputX) * fallSpeed + Vector3.up * fallVelocity) * Time.deltaTime;
 			fallTimer -= Time.deltaTime;
@@ -311,12 +311,6 @@ public class CharacterActions : MonoBehaviour {
 				fallVelocity = 0;
 			}
 		} else if (hit || stunned) {
-			if (stunned) {
-				attacking = false;
-				blasting = false;
-				poweringUp = false;
-				combo = 0;
-			}
 			recoverTimer += Time.deltaTime;
 			if (recoverTimer >= recoverTime) {
 				hit = false;
@@ -460,9 +454,7 @@ public class CharacterActions : MonoBehaviour {
 		moving = false;
 		attackTimer = attackDuration;
 		OrientTarget();
-		if (animController != null) {
-			animController.SetTrigger(attack.attackName);
-		}
+		Animate(attack.attackName);
 	}
 
 	/// <summary>
@@ -484,12 +476,19 @@ public class CharacterActions : MonoBehaviour {
 			if (combo > 0 && TargetDistance() <= currentAttack.startAttackDistance) {
 				combo--;
 				attackTimer = attackDuration;
-				if (animController != null) {
-					animController.SetTrigger(currentAttack.attackName);
-				}
+				Animate(currentAttack.attackName);
 			} else {
 				ComboCancel();
 			}
+		}
+	}
+
+	/// <summary>
+	/// Plays a clip of the active skin, if it has an Animator.
+	/// </summary>
+	void Animate (string trigger) {
+		if (animController != null) {
+			animController.SetTrigger(trigger);
 		}
 	}
 
@@ -534,9 +533,7 @@ public class CharacterActions : MonoBehaviour {
 		poweringUp = false;
 		blocking = false;
 		OrientTarget();
-		if (animController != null) {
-			animController.SetTrigger(blast.blastAnimation);
-		}
+		Animate(blast.blastAnimation);
 	}
 
 	/// <summary>
@@ -601,9 +598,7 @@ public class CharacterActions : MonoBehaviour {
 			blocking = false;
 			TriggerAttack(avoidAttack);
 			Teleport(avoidAttack.attackTeleportDistance, avoidAttack.energyCost);
-			if (animController != null) {
-				animController.SetTrigger("Teleport Attack Trigger");
-			}
+			Animate("Teleport Attack Trigger");
 			teleportAttackCooldown = 0;
 		} else if (characterStats.curEnergy >= 10) {
 			ComboCancel();

@@ -20,7 +20,6 @@ namespace UnityEngine
         static readonly List<Object> frameDestroys = new List<Object>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static string sceneToLoad;
-        static int order;
         internal static bool running;
 
         /// <summary>Everything Debug.Log and the stand-ins printed since the last Reset.</summary>
@@ -100,11 +99,10 @@ namespace UnityEngine
             for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);
         }
 
-        internal static int NextOrder() => order++;
         internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed).ToList();
 
         static IEnumerable<Behaviour> Scripts() =>
-            objects.OrderBy(g => g.order).SelectMany(g => g.components).OfType<Behaviour>();
+            objects.SelectMany(g => g.components).OfType<Behaviour>();
 
         static bool Runs(Behaviour b) => !b.destroyed && b.awoken && b.enabled && !b.gameObject.pending && b.gameObject.activeInHierarchy;
 
@@ -181,8 +179,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var colliders = objects.Where(g => !g.pending && g.activeInHierarchy)
-                                   .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            var colliders = Colliders().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)

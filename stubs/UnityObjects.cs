@@ -48,21 +48,17 @@ namespace UnityEngine
     {
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool isAsset, pending, keepOnLoad;
-        [NonSerialized] internal readonly int order;
         [NonSerialized] bool active = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
-            order = Host.NextOrder();
             components.Add(new Transform { gameObject = this });
             Host.Register(this);
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -159,17 +155,16 @@ namespace UnityEngine
             }
         }
 
-        Vector3 LossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.LossyScale, localScale);
-        internal Vector3 lossyScale => LossyScale;
+        internal Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.LossyScale, localPosition);
+            get => parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPosition);
             set
             {
                 if (parentTransform == null) { localPosition = value; return; }
                 Vector3 local = Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position);
-                Vector3 s = parentTransform.LossyScale;
+                Vector3 s = parentTransform.lossyScale;
                 localPosition = new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
             }
         }

@@ -133,6 +133,7 @@ public abstract class GameTest
         var go = Make(name, parent, tag);
         go.transform.localScale = new Vector3(1, 2, 1);
         go.AddComponent<CharacterStats>().UI_StatsHub = Hub();
+        go.AddComponent<CharacterAttacks>();
         go.AddComponent<CharacterActions>();
         go.AddComponent<CharacterTargeting>();
         go.AddComponent<Collider>();
