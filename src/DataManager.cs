@@ -121,6 +121,7 @@ public class DataManager : MonoBehaviour {
         CryptoPlayerPrefs.DeleteKey ( transformationLevel1 );
         CryptoPlayerPrefs.DeleteKey ( transformationLevel2 );
         CryptoPlayerPrefs.DeleteKey ( transformationLevel3 );
+        CryptoPlayerPrefs.DeleteKey ( transformationLevel4 );
 
         Equip ( comboAttack, "Combo - Double Strike" );
         SetStat ( "Current Equiped" + comboAttack + "Ability Value", 0 );
@@ -151,6 +152,7 @@ public class DataManager : MonoBehaviour {
         CryptoPlayerPrefs.DeleteKey ( transformationLevel1 );
         CryptoPlayerPrefs.DeleteKey ( transformationLevel2 );
         CryptoPlayerPrefs.DeleteKey ( transformationLevel3 );
+        CryptoPlayerPrefs.DeleteKey ( transformationLevel4 );
 
         SetCharacter ( "Rice" );
         SetStat ( level, 1 );

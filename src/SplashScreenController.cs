@@ -96,10 +96,10 @@ public class SplashScreenController : MonoBehaviour {
 		// 100, then 150, then 225.
 		for (int i = 1; i < _playerLevel; i++) {
 			_expToLevelUpReset *= DataManager.expToLevelUpMultiplier;
-			_expToLevelUpReset = (int)_expToLevelUpReset;
+			_expToLevelUpReset = (long)_expToLevelUpReset;
 		}
 
-		float _currentExpReset = (int) (_expToLevelUpReset * _currentExpPercent);
+		float _currentExpReset = (long) (_expToLevelUpReset * _currentExpPercent);
 
 		// Clamps progress to [0, threshold - 1], so loading never leaves the player at or past a
 		// level-up.
@@ -110,7 +110,7 @@ public class SplashScreenController : MonoBehaviour {
 			_currentExpReset = _expToLevelUpReset -1;
 		}
 
-		DataManager.SetStat(DataManager.expToLevelUp, (int)_expToLevelUpReset);
+		DataManager.SetStat(DataManager.expToLevelUp, (long)_expToLevelUpReset);
 		DataManager.SetStat(DataManager.currentExp, _currentExpReset);
 
 		// Test Settings

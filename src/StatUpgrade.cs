@@ -83,6 +83,7 @@ public class StatUpgrade : MonoBehaviour {
 				}
 
 				DataManager.SetStat (statID, statLevel);
+				customizationController.CalculateStatUpgrades ();
 			}
 			UpdateIcons ();
 			Debug.Log ("Current Stat Level: " + statLevel);
@@ -101,6 +102,7 @@ public class StatUpgrade : MonoBehaviour {
 				customizationController.ReturnPowerPoints( statCost );
 
 				DataManager.SetStat (statID, statLevel);
+				customizationController.CalculateStatUpgrades ();
 			}
 			UpdateIcons ();
 			Debug.Log ("Current Stat Level: " + statLevel);

@@ -27,7 +27,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { }
     }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        /// <summary>Seconds, as the imported sound has it.</summary>
+        public float length;
+    }
 
     public class Sprite : Object { }
 
@@ -35,10 +39,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
+        public bool loop;
         bool playing;
-        /// <summary>There is no audio device: a clip counts as playing once started.</summary>
-        public bool isPlaying => playing && clip != null;
-        public void Play() => playing = true;
+        float startTime;
+        /// <summary>There is no audio device: a started clip counts as playing for its length, or on while it loops.</summary>
+        public bool isPlaying => playing && clip != null && (loop || Time.time - startTime < clip.length);
+        public void Play() { playing = true; startTime = Time.time; }
     }
 
     public class Collider : Behaviour

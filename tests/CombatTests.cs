@@ -61,6 +61,10 @@ public class CombatTests : GameTest
         Assert.True(blast == null);
         Assert.True(enemyStats.curHealth <= health - 2);
         Assert.True(enemy.transform.position.x > 5f);
+        // The explosion sound lives for its clip's 2 seconds.
+        Assert.NotNull(GameObject.Find("Sfx-Explosion(Clone)"));
+        Host.Run(2f);
+        Assert.Null(GameObject.Find("Sfx-Explosion(Clone)"));
         Assert.Empty(Host.Exceptions);
     }
 

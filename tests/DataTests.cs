@@ -37,15 +37,19 @@ public class DataTests : GameTest
         DataManager.SetStat(DataManager.powerPointsPool, 9);
         DataManager.SetStat(DataManager.speedUpgrade, 3);
         DataManager.Equip(DataManager.bigBlast, "Big Bang");
+        DataManager.Equip(DataManager.transformationLevel4, "Rice - Super 4");
         new UIController().ResetStats();
         Assert.Equal(1, DataManager.GetStat(DataManager.level));
+        Assert.Equal("", DataManager.GetEquip(DataManager.transformationLevel4));
         DataManager.SetStat(DataManager.level, 5);
         DataManager.SetStat(DataManager.speedUpgrade, 3);
+        DataManager.Equip(DataManager.transformationLevel4, "Rice - Super 4");
         DataManager.ResetStats();
         Assert.Equal(5, DataManager.GetStat(DataManager.level));
         Assert.Equal(9, DataManager.GetStat(DataManager.powerPoints));
         Assert.Equal(0, DataManager.GetStat(DataManager.speedUpgrade));
         Assert.Equal("", DataManager.GetEquip(DataManager.bigBlast));
+        Assert.Equal("", DataManager.GetEquip(DataManager.transformationLevel4));
     }
 
     [Fact]

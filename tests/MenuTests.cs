@@ -57,6 +57,15 @@ public class MenuTests : GameTest
         // 25 -> 27 -> 29 after truncating each step; 120% of 29 is clamped one below it.
         Assert.Equal(29, DataManager.GetStat(DataManager.expToLevelUp));
         Assert.Equal(28, DataManager.GetStat(DataManager.currentExp));
+        // Past level 195 the threshold outgrows an int; half the progress stays half.
+        DataManager.SetStat(DataManager.expToLevelUp, 100);
+        DataManager.SetStat(DataManager.currentExp, 50);
+        splash = Splash();
+        splash.setPlayerLevel = true;
+        splash.targetPlayerLevel = 220;
+        Host.Step();
+        Assert.Equal(23168253952f, DataManager.GetStat(DataManager.expToLevelUp));
+        Assert.Equal(11584126976f, DataManager.GetStat(DataManager.currentExp));
     }
 
     [Fact]

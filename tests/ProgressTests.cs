@@ -112,7 +112,6 @@ public class ProgressTests : GameTest
         Assert.Equal(4, DataManager.GetStat(DataManager.powerPoints));
         Assert.Equal(stat.activeStar, stat.levelIcons[1].color);
         Assert.Equal(stat.unactiveStar, stat.levelIcons[2].color);
-        custom.CalculateStatUpgrades();
         Assert.Equal(4, DataManager.GetStat(DataManager.basePowerLevelUpgrade));
         Host.Step();
         Assert.Equal("110", custom.textBasePowerLevelStatus.text);
@@ -121,6 +120,9 @@ public class ProgressTests : GameTest
         stat.RemoveLevel();
         Assert.Equal(1, stat.statLevel);
         Assert.Equal(7, DataManager.GetStat(DataManager.powerPoints));
+        Assert.Equal(2, DataManager.GetStat(DataManager.basePowerLevelUpgrade));
+        // Level 5 times 10, raised by 0.3 per upgrade point.
+        Assert.Equal(80, StagePlayer().basePowerLevel);
 
         custom.ResetStats();
         Assert.Equal(10, DataManager.GetStat(DataManager.powerPoints));

@@ -54,7 +54,7 @@ public abstract class GameTest
         Make("Audio Listener", null, "AudioListner");
         Make<AdsController>("AdsController", null, "AdsController");
         var music = Make<GameMusicController>("GameMusic", null, "GameMusic");
-        music.gameObject.AddComponent<AudioSource>();
+        music.gameObject.AddComponent<AudioSource>().loop = true;
         music.mainMenu = new AudioClip { name = "menu" };
         music.battleMusic = new[] { new AudioClip { name = "battle" } };
         foreach (string ui in new[] { "UI-FloatText", "UI-StageStatus" })
@@ -159,6 +159,7 @@ public abstract class GameTest
         blast.speed = 10; blast.dieTimer = 3; blast.powerMultiplier = 100; blast.blastCost = 20; blast.fallTimer = 0.3f;
         blast.explosion = Make<ParticleSystem>("Explosion").gameObject;
         blast.explosionSfx = Make<Sfx>("Sfx-Explosion").gameObject;
+        blast.explosionSfx.GetComponent<AudioSource>().clip = new AudioClip { length = 2 };
         Host.AddResource(path + " Explosion", blast.explosion);
         Host.AddResource(path + " Sfx", blast.explosionSfx);
         Prefab(path, blast.gameObject);
