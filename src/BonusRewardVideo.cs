@@ -163,7 +163,7 @@ public class BonusRewardVideo : MonoBehaviour
         
         if(adState.Equals("Closed"))
         {
-	        if(BoolitAdsMediation.BoolitAdsIsRewardedVideoReady())
+	        if(!BoolitAdsMediation.BoolitAdsIsRewardedVideoReady())
 	        {
 		        BoolitAdsMediation.BoolitAdsRewardedVideoRequest(null);
 		    }
@@ -192,7 +192,7 @@ public class BonusRewardVideo : MonoBehaviour
 
         if(adState.Equals("Closed"))
         {
-	        if(BoolitAdsMediation.BoolitAdsIsRewardedVideoReady())
+	        if(!BoolitAdsMediation.BoolitAdsIsRewardedVideoReady())
 	        {
 		        BoolitAdsMediation.BoolitAdsRewardedVideoRequest(null);
 		    }

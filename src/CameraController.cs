@@ -88,8 +88,8 @@ public class CameraController : MonoBehaviour {
 				}
 				
 				
-				// Indicators
-				targetIndicator.SetActive (true);
+				// Indicators: the target indicator shows whenever the direction arrow does not.
+				targetIndicator.SetActive (!pointToTarget.activeSelf);
 				Debug.DrawLine (transform.position, (target.position + player.position) * 0.5f);
 			// Default
 			} else {

@@ -336,7 +336,7 @@ public class CharacterStats : MonoBehaviour
 		BattleText.TriggerExpText("+" + DataManager.ParseLongInteger((long)value) + " exp", transform.position + Vector3.up / 2);
 		DataManager.SetStat(DataManager.currentExp, currentExp);
 		if(DataManager.GetStat(DataManager.level) < DataManager.levelCap) {
-			while (currentExp >= expToLevelUp) {
+			while (currentExp >= expToLevelUp && DataManager.GetStat(DataManager.level) < DataManager.levelCap) {
 				LevelUp();
 			}
 		}

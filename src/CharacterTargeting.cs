@@ -17,7 +17,10 @@ public class CharacterTargeting : MonoBehaviour {
 		}
 		
 		thisTransform = transform;
-		targets = new List<Transform>();
+		// Keeps the enemies that registered before this Start ran.
+		if(targets == null) {
+			targets = new List<Transform>();
+		}
 		
 		if (!isPlayer) {
 			// Enemies register with the player both ways, so this throws if no object is tagged

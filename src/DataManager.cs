@@ -267,7 +267,7 @@ public class DataManager : MonoBehaviour {
     public static bool BoolChance ( int chance )
     {
 		int num = UnityEngine.Random.Range (0, 100);
-        if ( num <= chance )
+        if ( num < chance )
         {
             return true;
         }

@@ -60,7 +60,7 @@ public class EnemyAI : MonoBehaviour
     //Blocking State
     bool blockingStateStart;
     bool blockingState;
-    float blockTimer;
+    float blockTimer = 0.5f;
     bool triggerBlockAction;
     bool triggerBlock;
     bool triggerTeleport;
@@ -718,6 +718,7 @@ public class EnemyAI : MonoBehaviour
             // Moves straight away from the target.
             characterActions.inputX = -characterActions.TargetDirection().x;
             characterActions.inputY = -characterActions.TargetDirection().y;
+            ResetActionTime(2, 4);
         }
         retreatTime -= Time.deltaTime;
         // Retreat ends after retreatTime or once out of aware range, and both are reset for next

@@ -58,7 +58,8 @@ public class EnemyGroupPowerLevelDevide : MonoBehaviour
 
     void ImmortalEnemyLogic()
     {
-        // The leader loses immortality only after all other members die.
+        // The leader loses immortality once all other members have died; its own death after that
+        // changes nothing.
         immortalityLevel--;
         if (immortalityLevel > 0)
         {
@@ -79,7 +80,7 @@ public class EnemyGroupPowerLevelDevide : MonoBehaviour
             {
                 Sfx.PlaySoundEffect(sfx);
             }
-        } else
+        } else if (immortalityLevel == 0)
         {
             enemyGroup[0].GetComponent<CharacterActions>().isImmortal = false;
             BattleText.TriggerNextWaveScreenText("Enemy Immortality Disabled");

@@ -67,11 +67,10 @@ public class EnergyAttack : MonoBehaviour {
 			emission.enabled = true;
 		}
 
-		// Target is read without a null check here, so a blast spawned with no target throws
-		// before it gets registered with an enemy.
 		transform.rotation = Quaternion.LookRotation(playerDirection);
 
-		Vector3 targetVector = (target.position - transform.position).normalized;
+		// Without a target the vector is zero, so the blast never homes.
+		Vector3 targetVector = target != null ? (target.position - transform.position).normalized : Vector3.zero;
 
 		if (enableHomingAttack) {
 			// Homing is chosen once at spawn: only when the blast and the target lie on the same
@@ -104,7 +103,8 @@ public class EnergyAttack : MonoBehaviour {
 				GetComponent<Collider>().enabled = false;
 			} else {
 				// Losing the pivot while still attached means the caster is gone, so the blast is
-				// removed without exploding or clearing the enemy list.
+				// removed without exploding, leaving the enemy's list clear.
+				ClearEnemyProjectileList();
 				Destroy(gameObject);
 			}
 		} else {

@@ -275,8 +275,11 @@ public class StageController : MonoBehaviour
 	
 	private void Update ()
 	{
-		// Runs even after game over, so the final-wave branch keeps its state.
-		WaveController();
+		// Stops at game over, so a loss never spawns another wave or turns into a success.
+		if (!gameOver)
+		{
+			WaveController();
+		}
         TriggerEventDisableListner();
 
         // Debugger

@@ -81,24 +81,28 @@ public class TransformationAbility : MonoBehaviour {
 		if (auraNormal != null) {
 			// Alpha 125 out of 255 keeps the editor colour but about half opaque.
 			byte colorAlpha = 125;
-			auraColor = new Color (auraNormal.startColor.r, auraNormal.startColor.g, auraNormal.startColor.b, colorAlpha);
+			auraColor = new Color (auraNormal.startColor.r, auraNormal.startColor.g, auraNormal.startColor.b, colorAlpha / 255f);
 			auraNormal.startColor = auraColor;
 		} else {
 			Debug.Log ("Normal Aura Not Set On Skin Controller");
 		}
 
 		if (auraPowerUp != null) {
-			// Power up and dash auras reuse the normal aura's colour, so they stay default if
+			// Power up and dash auras reuse the normal aura's colour, and keep their own if
 			// auraNormal is missing.
-			auraPowerUp.startColor = auraColor;
+			if (auraNormal != null) {
+				auraPowerUp.startColor = auraColor;
+			}
 		} else {
 			Debug.Log ("Power Up Aura Not Set On Skin Controller");
 		}
 
 		if (auraPowerDash != null) {
-			auraPowerDash.startColor = auraColor;
+			if (auraNormal != null) {
+				auraPowerDash.startColor = auraColor;
+			}
 
-			if (auraPowerDash.transform.childCount > 0) {
+			if (auraNormal != null && auraPowerDash.transform.childCount > 0) {
 				ParticleSystem aura = auraPowerDash.transform.GetChild (0).GetComponent<ParticleSystem> ();
 				aura.startColor = auraColor;
 			}

@@ -72,11 +72,15 @@ public class UIController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Energy is spent and the index advanced before loading, so a missing Challenge-N resource
-    /// leaves both already changed.
+    /// Does nothing after the last challenge; otherwise spends energy and advances the index
+    /// before loading.
     /// </summary>
     public void NextChallenge()
     {
+        if (Resources.Load("Challenges/Challenge-" + (DataManager.GetChallengeIndex() + 1)) == null)
+        {
+            return;
+        }
         DataManager.ConsumeGameEnergy();
         DataManager.SetChallengeIndex(DataManager.GetChallengeIndex() + 1);
         GameObject go = Resources.Load("Challenges/Challenge-" + DataManager.GetChallengeIndex()) as GameObject;

@@ -69,6 +69,40 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void BlastWithoutATargetStartsAndFlies()
+    {
+        Fight();
+        enemy.GetComponent<EnemyAI>().enabled = true;
+        enemyStats.curHealth = 0;
+        Host.Step();
+        Host.Step();
+        Assert.Null(actions.target);
+        stats.curEnergy = 100;
+        Press("Blast");
+        Host.Step();
+        Skin().SendMessage("InitBlastType");
+        Skin().SendMessage("ReleaseBlast");
+        var blast = GameObject.FindWithTag("Blast");
+        Host.Run(0.2f);
+        Assert.True(blast.transform.position.x > 1f);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void CameraShowsTheIndicatorOnANearTargetAndOnlyTheArrowOnAFarOne()
+    {
+        Fight();
+        Make<CameraController>("Camera");
+        Host.Step();
+        var indicator = GameObject.Find("Target-Indicator(Clone)");
+        Assert.Null(GameObject.Find("Target-Direction-Indicator(Clone)"));
+        enemy.transform.position = new Vector3(18, 0, 0);
+        Host.Step();
+        Assert.NotNull(GameObject.Find("Target-Direction-Indicator(Clone)"));
+        Assert.False(indicator.activeSelf);
+    }
+
+    [Fact]
     public void HoldingEnergyFillsItAndTakesTheEquippedTransformation()
     {
         DataManager.Equip(DataManager.transformationLevel1, "Rice - Super");

@@ -37,6 +37,29 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void EnemyStartedBeforeThePlayerIsStillItsTarget()
+    {
+        Common();
+        var enemy = Enemy(Make("Wave").transform);
+        Object.Instantiate(PlayerPrefab());
+        Host.Step();
+        Assert.Contains(enemy.transform, Player().GetComponent<CharacterTargeting>().targets);
+    }
+
+    [Fact]
+    public void RetreatDecidesOnceAndRunsUntilItsNextDecision()
+    {
+        WavePrefab();
+        Host.Run(1.2f);
+        var enemy = Enemies()[0].GetComponent<EnemyAI>();
+        enemy.transform.position = new Vector3(4, 0, 0);
+        enemy.retreatState = true;
+        Host.Step();
+        Assert.True(enemy.retreatState);
+        Assert.True(enemy.actionTime > 0);
+    }
+
+    [Fact]
     public void EnemyDeathGivesExpDropsItsRewardsAndUpdatesTheStage()
     {
         var wave = WavePrefab();
@@ -182,5 +205,9 @@ public class EnemyTests : GameTest
         Assert.False(members[0].GetComponent<CharacterActions>().isImmortal);
         Assert.False(shield.emission.enabled);
         Assert.Contains("Enemy Immortality Disabled", Popups("UI-NextWavePopUp"));
+        members[0].GetComponent<CharacterStats>().curHealth = 0;
+        Host.Step();
+        Assert.True(members[0].GetComponent<CharacterActions>().dead);
+        Assert.Empty(Host.Exceptions);
     }
 }

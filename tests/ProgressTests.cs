@@ -43,6 +43,12 @@ public class ProgressTests : GameTest
         Assert.Contains("LEVEL 2", Popups("UI-LevelUpPopUp"));
         Host.Step();
         Assert.Equal("2", hub.LEVEL_Text.text);
+
+        // Exp for several levels one level below the cap stops at the cap.
+        DataManager.SetStat(DataManager.level, DataManager.levelCap - 1);
+        stats.level = DataManager.levelCap - 1;
+        stats.AddExp(1000);
+        Assert.Equal(DataManager.levelCap, stats.level);
     }
 
     [Fact]

@@ -55,12 +55,15 @@ public class StageTests : GameTest
     [Fact]
     public void PlayersDeathShowsTheRetryPanelAndRestartSpendsEnergy()
     {
-        MainChallenge(1);
+        var stage = MainChallenge(1);
         DataManager.SetGameEnergy(2);
         Host.Run(1.2f);
+        // The player falls together with the last enemy: still a loss.
+        KillEnemies();
         Player().GetComponent<CharacterStats>().curHealth = 0;
         Host.Run(2f);
         Assert.True(StageController.gameOver);
+        Assert.False(stage.success);
         Assert.True(Player().GetComponent<CharacterActions>().dead);
         var result = GameObject.FindWithTag("UI-GameOver").GetComponent<UIGameOver>();
         Assert.True(result.textFail.activeSelf);
@@ -110,5 +113,9 @@ public class StageTests : GameTest
         Assert.Equal("Level-2", DataManager.GetCurrentChallengeLevel());
         Assert.Equal("Stage-Desert", SceneManager.GetActiveScene().name);
         Assert.Equal("battle", GameObject.FindWithTag("GameMusic").GetComponent<AudioSource>().clip.name);
+        // After the last challenge there is no next one: nothing is spent or advanced.
+        new UIController().NextChallenge();
+        Assert.Equal(2, DataManager.GetChallengeIndex());
+        Assert.Equal(2, DataManager.GetGameEnergy());
     }
 }
