@@ -153,7 +153,7 @@ public class AbilityUpgrade : MonoBehaviour {
 
 	// Hint
 	public void UpenHint(GameObject window){
-		GameObject _panelHint = Instantiate (window) as GameObject;
+		GameObject _panelHint = Instantiate (window);
 		UIPopUpWindow _UIHint = _panelHint.GetComponent<UIPopUpWindow> ();
 		_UIHint.title = "How to unlock";
 		_UIHint.requiredLevelToUnlock = true;

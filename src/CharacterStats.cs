@@ -272,7 +272,7 @@ public class CharacterStats : MonoBehaviour
 	// Character Stats Hub
 	private void InitCharacterUIHub()
 	{
-		UI_StatsHub = Instantiate(UI_StatsHub) as GameObject;
+		UI_StatsHub = Instantiate(UI_StatsHub);
 		UI_StatsHub.SetActive(true);
 		hub = UI_StatsHub.GetComponent<UICharacterHub>();
 	}

@@ -263,7 +263,7 @@ public class EnemyAI : MonoBehaviour
                 bool drop = characterActions.target.GetComponent<CharacterStats>().PowerPointDropTrigger();
                 if (drop)
                 {
-                    GameObject rewardObj = Instantiate(rewardDrop.gameObject) as GameObject;
+                    GameObject rewardObj = Instantiate(rewardDrop.gameObject);
                     rewardObj.transform.position = transform.position;
                 }
             }

@@ -21,7 +21,7 @@ public class Sfx : MonoBehaviour {
         // returns null.
         GameObject audioListener = GameObject.FindWithTag ( "AudioListner" );
 
-		GameObject SFX = Instantiate ( sfx ) as GameObject;
+		GameObject SFX = Instantiate ( sfx );
 		SFX.transform.position = audioListener.transform.position;
 	}
 }

@@ -121,7 +121,7 @@ public class StageController : MonoBehaviour
 		{
 		    if(ppBonusValue > 0 && DataManager.GetStat(DataManager.powerPointsPool) < DataManager.powerPointsCap)
 		    {
-	            dropBonus = Instantiate(ppBonus) as GameObject;
+	            dropBonus = Instantiate(ppBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
 		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
 		        
@@ -129,7 +129,7 @@ public class StageController : MonoBehaviour
 		    }
 		    else if(expBonusValue > 0 && DataManager.GetStat(DataManager.level) < DataManager.levelCap)
 		    {
-	            dropBonus = Instantiate(expBonus) as GameObject;
+	            dropBonus = Instantiate(expBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
 		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
 		    }
@@ -138,7 +138,7 @@ public class StageController : MonoBehaviour
 		{
 		    if(expBonusValue > 0 && DataManager.GetStat(DataManager.level) < DataManager.levelCap)
 		    {
-	            dropBonus = Instantiate(expBonus) as GameObject;
+	            dropBonus = Instantiate(expBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
 		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
 	            
@@ -146,7 +146,7 @@ public class StageController : MonoBehaviour
 		    }
 		    else if(ppBonusValue > 0 && DataManager.GetStat(DataManager.powerPointsPool) < DataManager.powerPointsCap)
 		    {
-	            dropBonus = Instantiate(ppBonus) as GameObject;
+	            dropBonus = Instantiate(ppBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
 		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
 		    }
@@ -200,7 +200,7 @@ public class StageController : MonoBehaviour
         {
 			// The AdsController object persists across scenes and must carry this tag; otherwise
 			// FindWithTag returns null and GetComponent throws.
-			adsController = GameObject.FindWithTag("AdsController").GetComponent<AdsController>() as AdsController;
+			adsController = GameObject.FindWithTag("AdsController").GetComponent<AdsController>();
 		}
 
 		// Counts this stage toward the interstitial turn and requests one once the count has
@@ -220,7 +220,7 @@ public class StageController : MonoBehaviour
 		player = Instantiate(Resources.Load("Characters/Player Characters/Player-" +
 		                                DataManager.GetCharacter())) as GameObject;
 		
-		UI_PlayerInputInstance = Instantiate(UI_PlayerInput) as GameObject;
+		UI_PlayerInputInstance = Instantiate(UI_PlayerInput);
 
 
         GameObject initialChallenge;
@@ -377,13 +377,11 @@ public class StageController : MonoBehaviour
 							GameObject wave;
 					        if(!isGeneratedLevel)
 					        {
-					            wave = Instantiate(challenge.waves[currentWave])
-					                        as GameObject;
+					            wave = Instantiate(challenge.waves[currentWave]);
 					        }
 					        else
 					        {
-					            wave = challenge.waves[currentWave]
-					                        as GameObject;
+					            wave = challenge.waves[currentWave];
 					            wave.SetActive(true);
 					        }
 
@@ -428,7 +426,7 @@ public class StageController : MonoBehaviour
 		Time.timeScale = 1f;
 		
 		UI_stageController.SetActive(true);
-		UI_PlayerInputInstance = Instantiate(UI_PlayerInput) as GameObject;
+		UI_PlayerInputInstance = Instantiate(UI_PlayerInput);
         player.GetComponent<CharacterStats>().TriggerUIHub(true);
 	}
 	

@@ -43,7 +43,7 @@ public class TotalGameTime : MonoBehaviour
 		else
 		{
 			totalGameTimeController = 
-				GameObject.FindWithTag("TotalGameTime").GetComponent<TotalGameTime>() as TotalGameTime;
+				GameObject.FindWithTag("TotalGameTime").GetComponent<TotalGameTime>();
 		}
 	}
 	

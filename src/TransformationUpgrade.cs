@@ -227,7 +227,7 @@ public class TransformationUpgrade : MonoBehaviour {
 
 	// Hint
 	public void UpenHint(GameObject window){
-		GameObject _panelHint = Instantiate (window) as GameObject;
+		GameObject _panelHint = Instantiate (window);
 		UIPopUpWindow _UIHint = _panelHint.GetComponent<UIPopUpWindow> ();
 		_UIHint.title = "How to unlock";
 		_UIHint.requiredLevelToUnlock = true;
