@@ -19,8 +19,7 @@ public class AchievementController : MonoBehaviour
 		else
 		{
 			GameObject gc = GameObject.FindWithTag("GameController");
-			gc.GetComponent<StageController>().achievement =
-			    GetComponent<AchievementController>();
+			gc.GetComponent<StageController>().achievement = this;
 		}
     }
 	

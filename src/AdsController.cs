@@ -98,9 +98,7 @@ public class AdsController : MonoBehaviour {
 	
 	public static void ResetAdTurn ()
 	{
-		int value = 0;
-		
-		PlayerPrefs.SetInt("AdTurn", value);
+		PlayerPrefs.SetInt("AdTurn", 0);
 	}
 	
 	public static void SetAdTurn (int value)

@@ -36,7 +36,7 @@ public class BonusRewardVideo : MonoBehaviour
 		// flag keeps it to once per save.
 		if(!DataManager.IsItemUnlocked("Reward Tutorial"))
 		{
-			GameObject tutorial = Instantiate(tutorialWindow) as GameObject;
+			Instantiate(tutorialWindow);
 			Time.timeScale = 0f;
 			DataManager.UnlockItem("Reward Tutorial");
 		}

@@ -187,7 +187,7 @@ public class CharacterStats : MonoBehaviour
 	public void UpdateBaseStats()
 	{
 		TransformationAbility activeTransformation =
-			characterActions.forms[GetComponent<CharacterActions>().transformationLevel];
+			characterActions.forms[characterActions.transformationLevel];
 		
 		if (tag == "Player") {
 			basePowerLevel = (long)(playerBasePowerLevel * activeTransformation.formPowerLevelMultiplier);
@@ -213,7 +213,7 @@ public class CharacterStats : MonoBehaviour
 		
 		energyLevel = curEnergy / energy;
 		
-		if (characterActions.forms[GetComponent<CharacterActions>().transformationLevel].keepFullPowerLevel) {
+		if (characterActions.forms[characterActions.transformationLevel].keepFullPowerLevel) {
 			currentPowerLevel = fullPowerLevel;
 		} else {
 			currentPowerLevel = (long)(basePowerLevel + ((fullPowerLevel - basePowerLevel) * energyLevel));
@@ -279,7 +279,7 @@ public class CharacterStats : MonoBehaviour
 
 	private void UpdateCharacterHub()
 	{
-		characterName = GetComponent<CharacterActions>().transformationName;
+		characterName = characterActions.transformationName;
 		if(hub.NAME_Text != null) {
 			hub.NAME_Text.text = characterName;
 		}

@@ -550,7 +550,7 @@ public class DataManager : MonoBehaviour {
     {
         // format to remove the dot that separates millions
         string scoreString = ParseLongInteger ( value );
-        scoreString = scoreString.ToString().Replace (".", string.Empty);
+        scoreString = scoreString.Replace (".", string.Empty);
 
         CryptoPlayerPrefs.SetString ( "Highscore", scoreString );
     }

@@ -348,16 +348,10 @@ public class EnemyAI : MonoBehaviour
             }
             ResetActionTime(2, 4);
         }
-        bool updateLastInput = false;
-        if (characterActions.grounded == true)
-        {
-            updateLastInput = true;
-        }
         // Clears the vertical facing once grounded.
-        if (updateLastInput == true && characterActions.lastInputY != 0)
+        if (characterActions.grounded == true && characterActions.lastInputY != 0)
         {
             characterActions.lastInputY = 0;
-            updateLastInput = false;
         }
         AvoidObstacles();
     }

@@ -123,7 +123,7 @@ public class StageController : MonoBehaviour
 		    {
 	            dropBonus = Instantiate(ppBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
-		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
+		        dropBonus.GetComponent<BonusRewardVideo>().stageController = this;
 		        
 	            dropSwitch = false;
 		    }
@@ -131,7 +131,7 @@ public class StageController : MonoBehaviour
 		    {
 	            dropBonus = Instantiate(expBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
-		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
+		        dropBonus.GetComponent<BonusRewardVideo>().stageController = this;
 		    }
 		}
 		else
@@ -140,7 +140,7 @@ public class StageController : MonoBehaviour
 		    {
 	            dropBonus = Instantiate(expBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
-		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
+		        dropBonus.GetComponent<BonusRewardVideo>().stageController = this;
 	            
 	            dropSwitch = true;
 		    }
@@ -148,7 +148,7 @@ public class StageController : MonoBehaviour
 		    {
 	            dropBonus = Instantiate(ppBonus);
 		        dropBonus.transform.position = player.transform.position + Vector3.up * player.transform.localScale.y * 0.75f;
-		        dropBonus.GetComponent<BonusRewardVideo>().stageController = GetComponent<StageController>();
+		        dropBonus.GetComponent<BonusRewardVideo>().stageController = this;
 		    }
 		}
 	}

@@ -121,10 +121,9 @@ public class StatUpgrade : MonoBehaviour {
 	}
 
 	public void UpdateIcons(){
-		int targetStarLevel = statLevel;
 		// The first statLevel stars are lit, so levelIcons needs at least maxLevel entries.
 		for ( int i = 0; i < maxLevel; i ++) {
-			if( i <= targetStarLevel - 1 ) {
+			if( i <= statLevel - 1 ) {
 				levelIcons[i].color = activeStar;
 			}else{
 				levelIcons[i].color = unactiveStar;

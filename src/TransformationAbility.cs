@@ -165,8 +165,7 @@ public class TransformationAbility : MonoBehaviour {
 		if (parent.transform.childCount > 0) {
 			ParticleSystem[] childrenParticles = parent.transform.GetComponentsInChildren<ParticleSystem> ();
 			foreach (ParticleSystem child in childrenParticles) {
-				ParticleSystem particle = child.transform.GetComponent<ParticleSystem> ();
-				ParticleSystem.EmissionModule emission = particle.emission;
+				ParticleSystem.EmissionModule emission = child.emission;
 				emission.enabled = trigger;
 			}
 		}

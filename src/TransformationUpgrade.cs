@@ -64,7 +64,7 @@ public class TransformationUpgrade : MonoBehaviour {
 			// Children are given their parent link here, so a child's parent field is only set
 			// once this Start has run.
 			foreach(TransformationUpgrade child in children){
-				child.parent = GetComponent<TransformationUpgrade>();
+				child.parent = this;
 			}
 		}
 
@@ -154,7 +154,7 @@ public class TransformationUpgrade : MonoBehaviour {
 		if (characterCustomization.CanUpgrade ()) {
 			// Every sibling under the same transform must carry a TransformationUpgrade, otherwise
 			// GetComponent returns null and the access fails.
-			foreach( Transform childTransform in this.gameObject.transform.parent){
+			foreach( Transform childTransform in transform.parent){
 				TransformationUpgrade _transformationUpgrade = childTransform.GetComponent<TransformationUpgrade>();
 				
 				if( _transformationUpgrade.equiped ){

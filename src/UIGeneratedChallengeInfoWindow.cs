@@ -39,7 +39,7 @@ public class UIGeneratedChallengeInfoWindow : MonoBehaviour {
                 {
                     if (parent != null)
                     {
-                        statusCollectedKeys.text = "Collect keys in " + parent.GetComponent<ChallengeGeneratorSelectChallange>().keyID + " challenge!";
+                        statusCollectedKeys.text = "Collect keys in " + parent.keyID + " challenge!";
                     }
                     else
                     {

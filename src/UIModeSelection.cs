@@ -25,7 +25,7 @@ public class UIModeSelection : MonoBehaviour {
     {
         // Loads a resource prefab named after the current saga; a missing resource makes
         // Instantiate fail.
-        GameObject panel = Instantiate(Resources.Load("UI/" + DataManager.GetSaga())) as GameObject;
+        Instantiate(Resources.Load("UI/" + DataManager.GetSaga()));
     }
 
     /// <summary>
