@@ -380,7 +380,7 @@ public class EnemyAI : MonoBehaviour
                 {
                     // Powering up becomes more likely when the target is powering up or is as
                     // strong or stronger; values over 100 presumably always pass.
-                    greaterPowerLevel = DataManager.BoolChance((int)(powerUpChance * 2));
+                    greaterPowerLevel = DataManager.BoolChance(powerUpChance * 2);
                 }
                 else if (TargetActions().characterStats.currentPowerLevel >= characterActions.characterStats.currentPowerLevel)
                 {
@@ -568,9 +568,9 @@ public class EnemyAI : MonoBehaviour
 
     private void BlockingStateListner()
     {
-        // Block when an attacking target within 3 units faces this enemy, or any projectile is
-        // incoming.
-        if ((characterActions.TargetDistance() <= 3 && characterActions.target.GetComponent<CharacterActions>().attacking == true && characterActions.target.GetComponent<CharacterActions>().FacingTarget() == true) || incomingProjectiles.Count > 0)
+        // Block when an attacking target within battleDistance faces this enemy, or any projectile
+        // is incoming.
+        if ((characterActions.TargetDistance() <= battleDistance && characterActions.target.GetComponent<CharacterActions>().attacking == true && characterActions.target.GetComponent<CharacterActions>().FacingTarget() == true) || incomingProjectiles.Count > 0)
         {
             // The start flag stops the block roll being redone each frame while the threat lasts.
             if (blockingStateStart == false)

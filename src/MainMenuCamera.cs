@@ -17,7 +17,7 @@ public class MainMenuCamera : MonoBehaviour
     {
         transform.position = Vector3.Lerp(transform.position,
             position, Time.deltaTime);
-        transform.localPosition += Random.insideUnitSphere * 1.0f * 10 * Time.deltaTime;
+        transform.localPosition += Random.insideUnitSphere * 10 * Time.deltaTime;
     }
 
 }

@@ -115,7 +115,7 @@ public class SplashScreenController : MonoBehaviour {
 
 		// Test Settings
 		if( isTestMode ){
-			DataManager.SetGameEnergy(7);
+			DataManager.SetGameEnergy(DataManager.maxGameEnergy);
 		}
 
 

@@ -204,25 +204,25 @@ public class UICharacterCustomization : MonoBehaviour {
         speedUpgradeValue = 0;
         foreach (StatUpgrade statUpgrade in statUpgrades)
         {
-            // Contribution is value times level, truncated to an int; for example 2.5 * 3 gives 7.
-            int level = (int)(statUpgrade.statValue * statUpgrade.statLevel);
+            // Contribution is value times level; for example 2 * 3 gives 6.
+            int upgradeValue = statUpgrade.statValue * statUpgrade.statLevel;
 
             // Names must match these strings exactly, or the upgrade adds to no total.
             if (statUpgrade.statName == "Base Power Level")
             {
-                basePowerLevelUpgradeValue += level;
+                basePowerLevelUpgradeValue += upgradeValue;
             }
             else if (statUpgrade.statName == "Full Power Level")
             {
-                fullPowerLevelUpgradeValue += level;
+                fullPowerLevelUpgradeValue += upgradeValue;
             }
             else if (statUpgrade.statName == "Luck")
             {
-                luckUpgradeValue += level;
+                luckUpgradeValue += upgradeValue;
             }
             else if (statUpgrade.statName == "Speed")
             {
-                speedUpgradeValue += level;
+                speedUpgradeValue += upgradeValue;
             }
         }
 
