@@ -337,8 +337,8 @@ public class EnemyAI : MonoBehaviour
                 if (canPowerDash == true)
                 {
                     // The +15 keeps some dash chance at low energy, scaled by energyLevel.
-                    bool pD = DataManager.BoolChance((int)((powerDashChance + 15) * characterActions.characterStats.energyLevel));
-                    if (pD == true)
+                    bool triggerPowerDash = DataManager.BoolChance((int)((powerDashChance + 15) * characterActions.characterStats.energyLevel));
+                    if (triggerPowerDash == true)
                     {
                         characterActions.TriggerPowerDash();
                     }
@@ -375,22 +375,22 @@ public class EnemyAI : MonoBehaviour
             characterActions.inputY = 0;
             if (canPowerUp == true)
             {
-                bool greaterPowerLevel;
+                bool triggerPowerUp;
                 if (TargetActions().poweringUp == true)
                 {
                     // Powering up becomes more likely when the target is powering up or is as
                     // strong or stronger; values over 100 presumably always pass.
-                    greaterPowerLevel = DataManager.BoolChance(powerUpChance * 2);
+                    triggerPowerUp = DataManager.BoolChance(powerUpChance * 2);
                 }
                 else if (TargetActions().characterStats.currentPowerLevel >= characterActions.characterStats.currentPowerLevel)
                 {
-                    greaterPowerLevel = DataManager.BoolChance((int)(powerUpChance * 1.5f));
+                    triggerPowerUp = DataManager.BoolChance((int)(powerUpChance * 1.5f));
                 }
                 else
                 {
-                    greaterPowerLevel = DataManager.BoolChance((int)(powerUpChance * (1 - PowerLevelRatio())));
+                    triggerPowerUp = DataManager.BoolChance((int)(powerUpChance * (1 - PowerLevelRatio())));
                 }
-                if (greaterPowerLevel == true)
+                if (triggerPowerUp == true)
                 {
                     characterActions.poweringUp = true;
                 }
@@ -404,36 +404,36 @@ public class EnemyAI : MonoBehaviour
                     }
                     else
                     {
-                        bool aware = DataManager.BoolChance(30);
-                        if (aware == true)
+                        bool approach = DataManager.BoolChance(30);
+                        if (approach == true)
                         {
                             characterActions.inputX = characterActions.TargetDirection().x;
                             characterActions.inputY = characterActions.TargetDirection().y;
                         }
                         else
                         {
-                            bool left;
+                            bool triggerSmallBlast;
                             if (characterActions.attacks.smallBlast != null && characterActions.characterStats.curEnergy >= characterActions.attacks.smallBlast.blastCost && canSmallBlast == true)
                             {
-                                left = DataManager.BoolChance((int)(smallBlastChance * characterActions.characterStats.energyLevel));
+                                triggerSmallBlast = DataManager.BoolChance((int)(smallBlastChance * characterActions.characterStats.energyLevel));
                             } else
                             {
-                                left = false;
+                                triggerSmallBlast = false;
                             }
-                            bool right;
+                            bool triggerBigBlast;
                             if (characterActions.attacks.bigBlast != null && characterActions.characterStats.curEnergy >= characterActions.attacks.bigBlast.blastCost && canBigBlast == true)
                             {
-                                right = DataManager.BoolChance((int)(bigBlastChance * characterActions.characterStats.energyLevel));
+                                triggerBigBlast = DataManager.BoolChance((int)(bigBlastChance * characterActions.characterStats.energyLevel));
                             } else
                             {
-                                right = false;
+                                triggerBigBlast = false;
                             }
                             // The big blast wins when both rolls pass.
-                            if (right == true)
+                            if (triggerBigBlast == true)
                             {
                                 characterActions.TriggerBlast(characterActions.attacks.bigBlast);
                             }
-                            else if (left == true)
+                            else if (triggerSmallBlast == true)
                             {
                                 characterActions.TriggerBlast(characterActions.attacks.smallBlast);
                                 characterActions.combo = 10;
@@ -528,29 +528,29 @@ public class EnemyAI : MonoBehaviour
                 currentPowerLevelRatio = 1;
             }
             retreatState = DataManager.BoolChance((int)(chanceToRetreat * currentPowerLevelRatio));
-            bool left;
+            bool triggerSmallBlast;
             if (characterActions.attacks.smallBlast != null && characterActions.characterStats.curEnergy >= characterActions.attacks.smallBlast.blastCost && canSmallBlast == true)
             {
-                left = DataManager.BoolChance((int)(smallBlastChance * characterActions.characterStats.energyLevel));
+                triggerSmallBlast = DataManager.BoolChance((int)(smallBlastChance * characterActions.characterStats.energyLevel));
             }
             else
             {
-                left = false;
+                triggerSmallBlast = false;
             }
-            bool right;
+            bool triggerBigBlast;
             if (characterActions.attacks.bigBlast != null && characterActions.characterStats.curEnergy >= characterActions.attacks.bigBlast.blastCost && canBigBlast == true)
             {
-                right = DataManager.BoolChance((int)(bigBlastChance * characterActions.characterStats.energyLevel));
+                triggerBigBlast = DataManager.BoolChance((int)(bigBlastChance * characterActions.characterStats.energyLevel));
             }
             else
             {
-                right = false;
+                triggerBigBlast = false;
             }
-            if (right == true)
+            if (triggerBigBlast == true)
             {
                 characterActions.TriggerBlast(characterActions.attacks.bigBlast);
             }
-            else if (left == true)
+            else if (triggerSmallBlast == true)
             {
                 characterActions.TriggerBlast(characterActions.attacks.smallBlast);
                 characterActions.combo = 10;

@@ -66,8 +66,8 @@ public class EnemyGroupPowerLevelDevide : MonoBehaviour
             float alpha = immortalityParticle.startColor.a;
             // The shield fades by a tenth per remaining layer: with 2 layers left, alpha 1 becomes 0.2.
             alpha *= immortalityLevel / 10f;
-            Color newAlpha = new Color(immortalityParticle.startColor.r, immortalityParticle.startColor.g, immortalityParticle.startColor.b, alpha);
-            immortalityParticle.startColor = newAlpha;
+            Color newColor = new Color(immortalityParticle.startColor.r, immortalityParticle.startColor.g, immortalityParticle.startColor.b, alpha);
+            immortalityParticle.startColor = newColor;
             StageController.triggerEvent = true;
             BattleText.TriggerExpText("Shield Weakened!", enemyGroup[0].transform.position + (Vector3.up * enemyGroup[0].localScale.y * 0.75f));
             CameraController.eventTarget = enemyGroup[0].transform;

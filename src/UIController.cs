@@ -47,8 +47,8 @@ public class UIController : MonoBehaviour {
 
     public void ContinueMatch()
     {
-        GameObject pc = GameObject.FindWithTag("GameController");
-        pc.GetComponent<StageController>().ContinueGame();
+        GameObject gameController = GameObject.FindWithTag("GameController");
+        gameController.GetComponent<StageController>().ContinueGame();
         Time.timeScale = 1;
     }
 
