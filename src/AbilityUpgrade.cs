@@ -71,7 +71,7 @@ public class AbilityUpgrade : MonoBehaviour {
 
 	void LateUpdate(){
 
-		// Lock or Unclock
+		// Lock or Unlock
 		if (!unlocked) {
 
 			panels [0].SetActive (true);

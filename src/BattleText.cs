@@ -42,7 +42,7 @@ public class BattleText : MonoBehaviour {
         Destroy(UI_ScreenText, 1.2f);
     }
 
-    // Damage is don't by the player or the enemies
+    // Damage is done by the player or the enemies
     // the text will dynamically change animation if it's a critical hit
     public static void TriggerDamageText ( string text , Vector3 position, bool isCrit )
     {

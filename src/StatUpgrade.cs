@@ -136,7 +136,7 @@ public class StatUpgrade : MonoBehaviour {
 		textStatCost.color = Color.white;
 
 		
-		// Levl 0
+		// Level 0
 		if (statLevel <= 0) {
 			if( customizationController.powerPoints >= statCost ){
 				ButtonAdd.gameObject.SetActive (true);

@@ -120,7 +120,7 @@ public class TransformationUpgrade : MonoBehaviour {
 		panelUpgrade.SetActive (isEnabled);
 		panelUnlocked.SetActive (unlocked);
 		
-		// Lock or Unclock
+		// Lock or Unlock
 		if (unlocked) {		
 			panelLocked.SetActive (false);
 		} else {

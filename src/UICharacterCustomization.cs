@@ -57,7 +57,7 @@ public class UICharacterCustomization : MonoBehaviour {
     // Toggle Button Color Active/Unactive
     public Color32 buttonActiveColor, buttonUnactiveColor;
 
-    // Manu Panel Manager
+    // Menu Panel Manager
     public GameObject[] panels;
     public Button[] panelButtons;
 
