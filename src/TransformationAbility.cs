@@ -100,11 +100,11 @@ public class TransformationAbility : MonoBehaviour {
 		if (auraPowerDash != null) {
 			if (auraNormal != null) {
 				auraPowerDash.startColor = auraColor;
-			}
 
-			if (auraNormal != null && auraPowerDash.transform.childCount > 0) {
-				ParticleSystem aura = auraPowerDash.transform.GetChild (0).GetComponent<ParticleSystem> ();
-				aura.startColor = auraColor;
+				if (auraPowerDash.transform.childCount > 0) {
+					ParticleSystem aura = auraPowerDash.transform.GetChild (0).GetComponent<ParticleSystem> ();
+					aura.startColor = auraColor;
+				}
 			}
 		} else {
 			Debug.Log ("Power Dash Aura Not Set On Skin Controller");
